@@ -8,6 +8,6 @@ service mariadb start
 mysql < stubs/mariadb/ConnectionLog.sql
 listening() { (echo > /dev/tcp/127.0.0.1/9000) 2> /dev/null; }
 listening ||
-    nohup fastcgi-mono-server4 --applications=/:"$PWD/src" --socket=tcp:127.0.0.1:9000 > /tmp/connectionlog-fastcgi.log 2>&1 &
+    { nohup fastcgi-mono-server4 --applications=/:"$PWD/src" --socket=tcp:127.0.0.1:9000 > /tmp/connectionlog-fastcgi.log 2>&1 & }
 nginx -p "$PWD/" -c nginx.conf -s reload 2> /dev/null || nginx -p "$PWD/" -c nginx.conf
 until listening; do sleep 1; done
