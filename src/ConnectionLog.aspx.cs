@@ -96,12 +96,12 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
 
                 if (Request.QueryString["colsep"] != null)
                 {
-                    colsep = Request.QueryString["colsep"].Trim();
+                    colsep = Request.QueryString["colsep"];
                 }
 
                 if (Request.QueryString["rowsep"] != null)
                 {
-                    rowsep = Request.QueryString["rowsep"].Trim();
+                    rowsep = Request.QueryString["rowsep"];
                 }
 
                 string[] a = colSeq.Trim().Split('|');
@@ -168,6 +168,8 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
                 {
 
                     strRes = "No record found";
+                    Page.Response.ContentType = "text/plain";
+                    Page.Response.Write(strRes);
 
                 }
 
@@ -175,6 +177,8 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
             catch (Exception ex)
             {
                 FT.LogWriter.WriteLog("ConnectionLog.aspx", "Page_Load", ex.ToString(), "FE");
+                Page.Response.StatusCode = 500;
+                return false;
             }
         }
 
