@@ -104,15 +104,15 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
                     rowsep = Request.QueryString["rowsep"];
                 }
 
-                string[] a = colSeq.Trim().Split('|');
+                string[] columnNames = colSeq.Trim().Split('|');
 
-                if (a.Length > 1)
+                if (columnNames.Length > 1)
                 {
 
-                    for (int i = 0; i < a.Length; i++)
+                    for (int i = 0; i < columnNames.Length; i++)
                     {
 
-                        dtNew.Columns.Add(a[i].Trim().ToString());
+                        dtNew.Columns.Add(columnNames[i].Trim().ToString());
                     }
 
                 }
@@ -146,10 +146,10 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
 
                         dtNew.Rows.Add(drNew);
 
-                        for (int ii = 0; ii < a.Length; ii++)
+                        for (int ii = 0; ii < columnNames.Length; ii++)
                         {
 
-                            dtNew.Rows[i][a[ii].Trim().ToString()] = dsLog.Tables[0].Rows[i][a[ii].Trim().ToString()];
+                            dtNew.Rows[i][columnNames[ii].Trim().ToString()] = dsLog.Tables[0].Rows[i][columnNames[ii].Trim().ToString()];
 
                         }
 
