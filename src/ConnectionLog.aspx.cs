@@ -112,7 +112,7 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
                     for (int i = 0; i < columnNames.Length; i++)
                     {
 
-                        dtNew.Columns.Add(columnNames[i].Trim().ToString());
+                        dtNew.Columns.Add(columnNames[i].Trim());
                     }
 
                 }
@@ -149,7 +149,7 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
                         for (int ii = 0; ii < columnNames.Length; ii++)
                         {
 
-                            dtNew.Rows[i][columnNames[ii].Trim().ToString()] = dsLog.Tables[0].Rows[i][columnNames[ii].Trim().ToString()];
+                            dtNew.Rows[i][columnNames[ii].Trim()] = dsLog.Tables[0].Rows[i][columnNames[ii].Trim()];
 
                         }
 
@@ -157,7 +157,7 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
 
 
 
-                    strRes = ProcessDataTable(dtNew, Convert.ToString(colsep), Convert.ToString(rowsep));
+                    strRes = ProcessDataTable(dtNew, colsep, rowsep);
                     Page.Response.ContentType = "text/plain";
                     Page.Response.AddHeader("X-Content-Type-Options", "nosniff");
                     Page.Response.Write(strRes);
@@ -206,7 +206,7 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
                     sb.Append(dt.Rows[i][j].ToString()).Append(colsep);
                 }
             }
-            s = sb.ToString(0, sb.Length);
+            s = sb.ToString();
         }
         catch (Exception)
         {
