@@ -131,9 +131,7 @@ public partial class FrontEnd_ConnectionLog : FT.BasePageUI, System.Web.SessionS
 
                 g_evAxDatabase = DatabaseFactory.CreateDatabase(ConnInfo, true);
 
-                DataSet dsLog = new DataSet();
-
-                dsLog = g_evAxDatabase.ExecuteDataSet("stp_UserConnectionLog", Category, DealerCode, Application, Connected, N2FA);
+                DataSet dsLog = g_evAxDatabase.ExecuteDataSet("stp_UserConnectionLog", Category, DealerCode, Application, Connected, N2FA);
 
 
 
